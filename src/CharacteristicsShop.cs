@@ -1,0 +1,234 @@
+using System.Collections.Generic;
+using LANRIDOR;
+using UnityEngine;
+
+/// <summary>
+/// Stat upgrade shop for the current hero. Sheet rows are keyed by normalized name, and each level
+/// bought costs prices[level].
+/// </summary>
+public class CharacteristicsShop : Shop
+{
+    public UpgradableAbility[] AbilityShopItems;
+    private int currentHero = 0;
+    
+    [Header("UI:")]
+    public UnityEngine.UI.RawImage rawImage;
+    public RenderTexture exampleTexture;
+    public GameObject HeroForShopPrefab;
+
+    private Camera HeroCamera;
+
+    protected string sheetCharacteristicsPricesName = string.Empty;
+
+    public Dictionary<string, Characteristics> charaDict = new Dictionary<string, Characteristics>();
+    public Dictionary<string, int> charaStatsDict = new Dictionary<string, int>();
+
+    public override void Init()
+    {
+        if (SheetsManager.Instance && SheetsManager.Instance.sheetsList)
+        {
+            sheetName = SheetsManager.Instance.sheetsList.SkillsSheet;
+            sheetCharacteristicsPricesName = SheetsManager.Instance.sheetsList.SkillsPricesSheet;
+        }
+        else
+        {
+            sheetName = "skills";
+            sheetCharacteristicsPricesName = "skills_prices";
+        }
+
+        if (SaveManager.Instance)
+        {
+            currentHero = SaveManager.Instance.saveCell.CURRENT_HERO;
+        }
+
+        if (HeroForShopPrefab)
+        {
+            // The preview hero is spawned far from the scene origin and parented to the shop. Its
+            // child camera is used for the preview.
+            Transform obj = ((GameObject)Instantiate(HeroForShopPrefab, new Vector3(-10000, 0, -10000), HeroForShopPrefab.transform.rotation)).transform;
+            if (obj)
+            {
+                obj.SetParent(transform);
+                HeroCamera = obj.GetComponentInChildren<Camera>();
+            }
+        }
+
+        if (rawImage && exampleTexture)
+        {
+            // Each shop gets its own texture copying the size, depth and format of exampleTexture,
+            // so the shared asset is not drawn into.
+            var renderTexture = new RenderTexture(exampleTexture.width, exampleTexture.height, exampleTexture.depth, exampleTexture.format);
+            rawImage.texture = renderTexture;
+
+            if (HeroCamera)
+            {
+                HeroCamera.targetTexture = renderTexture;
+            }
+        }
+
+        var charaCloudData = LANRIDORCloud.ReadSheet<CharacteristicsCloudData>(GBNHZinit.CloudBalanceId, sheetName);
+        if (charaCloudData != null && charaCloudData.Length > 0)
+        {
+            for (int i = 0; i < charaCloudData.Length; i++)
+            {
+                var chara = new Characteristics();
+                chara.name = charaCloudData[i].name;
+
+                // Spaces and hyphens become underscores, e.g. "Max Speed" and "Max-Speed" both
+                // give "Max_Speed". Save stat names are compared to this exact key.
+                var key = chara.name.Replace(" ", "_").Replace("-", "_").Trim();
+
+                chara.baseValue = charaCloudData[i].baseValue;
+
+                chara.values = new int[] { 
+                    charaCloudData[i].value1, 
+                    charaCloudData[i].value2,
+                    charaCloudData[i].value3, 
+                    charaCloudData[i].value4,
+                    charaCloudData[i].value5, 
+                    charaCloudData[i].value6,
+                    charaCloudData[i].value7, 
+                    charaCloudData[i].value8,
+                    charaCloudData[i].value9, 
+                    charaCloudData[i].value10 };
+
+                // Add throws if two rows normalize to the same key.
+                charaDict.Add(key, chara);
+            }
+        }
+
+        // This must run after charaDict is filled and before the price loop, which reads levels
+        // through this map.
+        SetHeroStatsDictionary();
+
+        var charaPriceCloudData = LANRIDORCloud.ReadSheet<CharacteristicsPricesCloudData>(GBNHZinit.CloudBalanceId, sheetCharacteristicsPricesName);
+        if (charaPriceCloudData != null && charaPriceCloudData.Length > 0)
+        {
+            for (int i = 0; i < charaPriceCloudData.Length; i++)
+            {
+                string d = charaPriceCloudData[i].name.Replace(" ", "_").Replace("-", "_").Trim();
+                // A price row whose name has no matching skills row throws KeyNotFoundException.
+                charaDict[d].prices = new int[] {
+                          charaPriceCloudData[i].price1,
+                          charaPriceCloudData[i].price2,
+                          charaPriceCloudData[i].price3,
+                          charaPriceCloudData[i].price4,
+                          charaPriceCloudData[i].price5,
+                          charaPriceCloudData[i].price6,
+                          charaPriceCloudData[i].price7,
+                          charaPriceCloudData[i].price8,
+                          charaPriceCloudData[i].price9,
+                          charaPriceCloudData[i].price10
+                    };
+
+                if (SaveManager.Instance)
+                {
+                    if (charaStatsDict.ContainsKey(d))
+                    {
+                        charaDict[d].level = SaveManager.Instance.saveCell.Heroes[currentHero].stats[charaStatsDict[d]].level;
+                    }
+                    else
+                    {
+                        // A stat missing from the hero's save starts at level 0. Without a
+                        // SaveManager, the level is not set here.
+                        charaDict[d].level = 0;
+                    }
+                }
+            }
+        }
+
+        for (int i = 0; i < AbilityShopItems.Length; i++)
+        {
+            if (AbilityShopItems[i] != null)
+            {
+                // Abilities with no matching sheet row get no prices and no UpgradeEvent handler.
+                string key = AbilityShopItems[i].abilityTypeName.Replace(" ", "_").Replace("-", "_").Trim();
+                if (charaDict.ContainsKey(key))
+                {
+                    AbilityShopItems[i].SetAbility(charaDict[key].prices, charaDict[key].level);
+                    AbilityShopItems[i].UpgradeEvent += CheckUpgrade;
+                }
+            }
+        }
+    }
+
+    private void SetHeroStatsDictionary()
+    {
+        charaStatsDict.Clear();
+        if (charaDict.Count > 0 && SaveManager.Instance)
+        {
+            foreach (var item in charaDict.Keys)
+            {
+                var index = SaveManager.Instance.saveCell.Heroes[currentHero].stats.FindIndex(x => x.name.Equals(item));
+                if (index >= 0)
+                {
+                    charaStatsDict.Add(item, index);
+                }
+            }
+        }
+    }
+
+    public override void OpenShop()
+    {
+        base.OpenShop();
+        if (SaveManager.Instance)
+        {
+            if (currentHero != SaveManager.Instance.saveCell.CURRENT_HERO)
+            {
+                currentHero = SaveManager.Instance.saveCell.CURRENT_HERO;
+                // Only the name-to-index map is rebuilt for the new hero. Levels in charaDict stay
+                // as loaded in Init.
+                SetHeroStatsDictionary();
+            }
+        }
+        else
+        {
+            currentHero = 0;
+        }
+    }
+
+    public void CheckUpgrade(UpgradableAbility ability)
+    {
+        if (MoneyController.Instance != null)
+        {
+            // abilityTypeName is used without normalizing. It only finds keys for names that
+            // contain no spaces or hyphens.
+            if (charaDict.ContainsKey(ability.abilityTypeName))
+            {
+                // The next level's cost is prices[level], e.g. level 2 costs price3.
+                int buyPrice = charaDict[ability.abilityTypeName].prices[charaDict[ability.abilityTypeName].level];
+                // Level, save and events change only after the coins are paid.
+                if (MoneyController.Instance.BuyItem(buyPrice))
+                {
+                    ability.UpgradeAbility();
+                    charaDict[ability.abilityTypeName].level++;
+                    if (LANRIDORFlurry.Instance != null)
+                    {
+                        LANRIDORFlurry.Instance.pSetEventNameKeyVal("Buy Upgrade", ability.abilityTypeName, charaDict[ability.abilityTypeName].level.ToString());
+                    }
+                    GBNHZshow.Instance.Show("upgrade");
+                    if (SaveManager.Instance)
+                    {
+                        int listCount = SaveManager.Instance.saveCell.Heroes[currentHero].stats.Count;
+                        // Only the first save stat with this name is incremented, then the whole
+                        // save is written.
+                        for (int i = 0; i < listCount; i++)
+                        {
+                            if (SaveManager.Instance.saveCell.Heroes[currentHero].stats[i].name.Equals(ability.abilityTypeName))
+                            {
+                                SaveManager.Instance.saveCell.Heroes[currentHero].stats[i].level++;
+                                break;
+                            }
+                        }
+                        SaveManager.Instance.SaveData();
+                    }
+                    if (ChangeItemNameAction != null)
+                    {
+                        ChangeItemNameAction(ability.abilityTypeName);
+                    }
+                }
+            }
+
+        }
+    }
+}

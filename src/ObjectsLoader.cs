@@ -1,0 +1,26 @@
+using UnityEngine;
+
+public class ObjectsLoader : MonoBehaviour {
+
+	public GameObject[] locationObjects;
+
+	private Transform selfTransform;
+
+	/// <summary>
+	/// Clones keep the prefab's own world position and rotation; parenting afterwards keeps that
+	/// world placement rather than offsetting by this object.
+	/// </summary>
+	void Start () {
+		if (locationObjects.Length <= 0)
+			return;
+
+		selfTransform = transform;
+		for(int a = 0; a < locationObjects.Length; a++){
+			Transform obj = Instantiate(locationObjects [a], 
+				locationObjects [a].transform.position, 
+				locationObjects [a].transform.rotation).transform;
+			if (obj != null)
+				obj.SetParent (selfTransform);
+		}
+	}
+}
