@@ -367,11 +367,11 @@ public class BotsController : MonoBehaviour
 		                    if (statsLoader != null)
 		                    {
 			                    // The stat level is BossKills capped at the last index of
-			                    // bossesStats: 5 entries and 7 kills give index 4.
+			                    // mobsStats: 5 entries and 7 kills give index 4.
 			                    var cloudStat = statsLoader.mobsStats[
-				                    questController.BossKills < statsLoader.bossesStats.Count
+				                    questController.BossKills < statsLoader.mobsStats.Count
 					                    ? questController.BossKills
-					                    : statsLoader.bossesStats.Count - 1];
+					                    : statsLoader.mobsStats.Count - 1];
 			                    var manager = botController.GetComponent<BotStatManager>();
 			                    if (manager != null)
 			                    {
@@ -398,9 +398,9 @@ public class BotsController : MonoBehaviour
 		                    if (statsLoader != null)
 		                    {
 			                    var cloudStat = statsLoader.mobsStats[
-				                    questController.BossKills < statsLoader.bossesStats.Count
+				                    questController.BossKills < statsLoader.mobsStats.Count
 					                    ? questController.BossKills
-					                    : statsLoader.bossesStats.Count - 1];
+					                    : statsLoader.mobsStats.Count - 1];
 			                    var manager = botController.GetComponent<BotStatManager>();
 			                    if (manager != null)
 			                    {

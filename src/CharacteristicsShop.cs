@@ -176,9 +176,15 @@ public class CharacteristicsShop : Shop
             if (currentHero != SaveManager.Instance.saveCell.CURRENT_HERO)
             {
                 currentHero = SaveManager.Instance.saveCell.CURRENT_HERO;
-                // Only the name-to-index map is rebuilt for the new hero. Levels in charaDict stay
-                // as loaded in Init.
                 SetHeroStatsDictionary();
+                // Levels and items are reloaded from the new hero's stats.
+                foreach (var item in AbilityShopItems)
+                {
+                    string key = item.abilityTypeName.Replace(" ", "_").Replace("-", "_").Trim();
+                    if (!charaDict.ContainsKey(key)) continue;
+                    charaDict[key].level = charaStatsDict.ContainsKey(key) ? SaveManager.Instance.saveCell.Heroes[currentHero].stats[charaStatsDict[key]].level : 0;
+                    item.SetAbility(charaDict[key].prices, charaDict[key].level);
+                }
             }
         }
         else
@@ -191,20 +197,19 @@ public class CharacteristicsShop : Shop
     {
         if (MoneyController.Instance != null)
         {
-            // abilityTypeName is used without normalizing. It only finds keys for names that
-            // contain no spaces or hyphens.
-            if (charaDict.ContainsKey(ability.abilityTypeName))
+            string key = ability.abilityTypeName.Replace(" ", "_").Replace("-", "_").Trim();
+            if (charaDict.ContainsKey(key))
             {
                 // The next level's cost is prices[level], e.g. level 2 costs price3.
-                int buyPrice = charaDict[ability.abilityTypeName].prices[charaDict[ability.abilityTypeName].level];
+                int buyPrice = charaDict[key].prices[charaDict[key].level];
                 // Level, save and events change only after the coins are paid.
                 if (MoneyController.Instance.BuyItem(buyPrice))
                 {
                     ability.UpgradeAbility();
-                    charaDict[ability.abilityTypeName].level++;
+                    charaDict[key].level++;
                     if (LANRIDORFlurry.Instance != null)
                     {
-                        LANRIDORFlurry.Instance.pSetEventNameKeyVal("Buy Upgrade", ability.abilityTypeName, charaDict[ability.abilityTypeName].level.ToString());
+                        LANRIDORFlurry.Instance.pSetEventNameKeyVal("Buy Upgrade", ability.abilityTypeName, charaDict[key].level.ToString());
                     }
                     GBNHZshow.Instance.Show("upgrade");
                     if (SaveManager.Instance)
@@ -214,7 +219,7 @@ public class CharacteristicsShop : Shop
                         // save is written.
                         for (int i = 0; i < listCount; i++)
                         {
-                            if (SaveManager.Instance.saveCell.Heroes[currentHero].stats[i].name.Equals(ability.abilityTypeName))
+                            if (SaveManager.Instance.saveCell.Heroes[currentHero].stats[i].name.Equals(key))
                             {
                                 SaveManager.Instance.saveCell.Heroes[currentHero].stats[i].level++;
                                 break;

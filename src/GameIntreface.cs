@@ -126,6 +126,8 @@ public class GameIntreface : MonoBehaviour
 
         if (SaveManager.Instance != null && SaveManager.Instance.saveCell != null)
         {
+            if (MoneyText)
+                SetMoney(SaveManager.Instance.saveCell.MONEY);
         }
     }
 

@@ -44,6 +44,9 @@ public class HeroesShop : Shop
 
         if (cloudData != null && cloudData.Length > 0)
         {
+            foreach (HeroesData hero in SaveManager.Instance.saveCell.Heroes)
+                heroesDataDictionary.Add(hero.heroName.Replace(" ", "_").Replace("-", "_").Trim().ToUpper(), hero);
+
             foreach (HeroesCloudData cloudItem in cloudData)
             {
                 bool isBought = false;
@@ -54,11 +57,11 @@ public class HeroesShop : Shop
                 // Requires SaveManager.Instance. It is read here without a null check.
                 int saveValue = SaveManager.Instance.GetValueByName(nameKey);
 
-                // Ownership comes only from entries already in heroesDataDictionary, keyed by the
-                // raw sheet name.
-                if (heroesDataDictionary.ContainsKey(cloudItem.name))
+                // Ownership comes from the save's hero with this normalized key.
+                if (heroesDataDictionary.ContainsKey(nameKey))
                 {
-                    isBought = heroesDataDictionary[cloudItem.name].isBought;
+                    heroesDataDictionary[nameKey].cloudData = cloudItem;
+                    isBought = heroesDataDictionary[nameKey].isBought;
                 }
 
                 // If several skins are saved as 2, the last one read becomes current.
@@ -151,9 +154,7 @@ public class HeroesShop : Shop
             return;
         }
 
-        // heroesDataDictionary is read here by panel name and currentHeroName, which is the
-        // normalized key. It is read by raw sheet name in Init, so only names equal to their
-        // normalized form match.
+        // heroesDataDictionary is read here by the normalized key, as Init fills it.
         string name = itemPanel.itemName;
 
         if (MoneyController.Instance != null && heroesDataDictionary.ContainsKey(name))
@@ -172,8 +173,7 @@ public class HeroesShop : Shop
             {
                 if (MoneyController.Instance.BuyItem(heroesDataDictionary[name].cloudData.price))
                 {
-                    // Ownership is marked in memory only. The save records the skin through the
-                    // value SetNewSkin writes.
+                    // The entry is the save's hero, so SetNewSkin's SaveData writes ownership.
                     heroesDataDictionary[name].isBought = true;
 
                     shopItemsDictionary[heroesDataDictionary[currentHeroName].heroName].SetChanged(false);

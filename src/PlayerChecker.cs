@@ -52,8 +52,8 @@ public class PlayerChecker : MonoBehaviour {
 			other.GetComponent<Bonus>().AddBonus();
 		} else if (other.GetComponent<Chest>()) {
 			Chest chest = other.GetComponent<Chest> ();
-			// Only chests in the not_active state are reported on entry.
-			if (addObjectEvent != null && chest.state == Chest.CellState.not_active)
+			// Only closed chests are reported on entry.
+			if (addObjectEvent != null && chest.state == ChestState.CLOSE)
 				addObjectEvent (chest);
 		}
 	}

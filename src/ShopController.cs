@@ -5,7 +5,7 @@ public class ShopController : MonoBehaviour {
     public ShopHeaderButtons shopButtons;                                           // Кнопки выбора магазина.
     public Shop[] shops;                                                            // Все магазины.
     private Shop currentShop;                                                       // Текущий магазин.
-    public System.Action<ShopItemNew> setItemAction;                                // Действие, когда игрок выбрал элемент.
+    public System.Action<ShopItemPanel> setItemAction;                                // Действие, когда игрок выбрал элемент.
     public System.Action prevPanelAction;                                           // Действие для назад.
     public System.Action playAction;                                                // Действие для кнопки игры.
     public System.Action openMenuAction;                                            // Вернуться в меню.

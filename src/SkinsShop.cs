@@ -5,7 +5,7 @@ using UnityEngine.UI;
 
 public class SkinsShop : Shop
 {
-    public SkinsPrefabs[] Skins;
+    public ModelPrefabs[] Skins;
 
     [Header("Prefabs:")] public SkinItemPanel ShopItemPrefab;
 
@@ -16,7 +16,7 @@ public class SkinsShop : Shop
     public Dictionary<string, SkinCloudData> skinsDictionary = new Dictionary<string, SkinCloudData>();
 
     public Dictionary<string, SkinItemPanel> shopItemsDictionary = new Dictionary<string, SkinItemPanel>();
-    private Dictionary<string, SkinsPrefabs> modelsDictionary = new Dictionary<string, SkinsPrefabs>();
+    private Dictionary<string, ModelPrefabs> modelsDictionary = new Dictionary<string, ModelPrefabs>();
 
     private string currentSkinName = string.Empty;
 
@@ -179,6 +179,7 @@ public class SkinsShop : Shop
                     {
                         SaveManager.Instance.saveCell.Heroes[SaveManager.Instance.saveCell.CURRENT_HERO].currentSkin =
                             index;
+                        SaveManager.Instance.saveCell.Heroes[SaveManager.Instance.saveCell.CURRENT_HERO].skins[index].isBought = true;
                         break;
                     }
 

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+// Смена спрайта кнопки бега; в этом коде её ничто не вызывает.
+public class ChangeButtonSprite : MonoBehaviour
+{
+}

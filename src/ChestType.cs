@@ -1,0 +1,7 @@
+/// <summary>
+/// Вид сундука (Chest.type); ничто его не читает.
+/// </summary>
+public enum ChestType
+{
+    NORMAL
+}

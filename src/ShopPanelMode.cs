@@ -1,0 +1,9 @@
+/// <summary>
+/// Где доступен магазин: в меню, в игре или везде.
+/// </summary>
+public enum ShopPanelMode
+{
+    Both,
+    OnlyMenu,
+    OnlyGame
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Звуки игры.
+/// </summary>
+public enum SoundType
+{
+    MONEY,
+    CHEST,
+    CLICK
+}
