@@ -85,20 +85,28 @@ public class Commands
                 sb.AppendLine("== " + go.name);
             Text text = go.GetComponent<Text>();
             if (text && text.text.Length > 0 && go.GetComponentInParent<Button>() == null)
-                sb.AppendLine("  " + go.name + ": " + text.text.Replace("\n", " "));
+                sb.AppendLine("  " + Short(go) + ": " + text.text.Replace("\n", " "));
             Button button = go.GetComponent<Button>();
             if (button)
             {
                 shownButtons.Add(go);
                 Text label = go.GetComponentInChildren<Text>();
-                sb.AppendLine("  [" + shownButtons.Count + "] " + PathOf(go) + (label && label.text.Length > 0 ? " \"" + label.text + "\"" : string.Empty) + (button.interactable ? string.Empty : " (not interactable)"));
+                sb.AppendLine("  [" + shownButtons.Count + "] " + Short(go) + (label && label.text.Length > 0 ? " \"" + label.text + "\"" : string.Empty) + (button.interactable ? string.Empty : " (not interactable)"));
             }
+            if (go.GetComponent<IPointerDownHandler>() != null) sb.AppendLine("  (press) " + Short(go));
             Slider slider = go.GetComponent<Slider>();
-            if (slider) sb.AppendLine("  <" + PathOf(go) + "> " + slider.value.ToString("0.##", CultureInfo.InvariantCulture));
+            if (slider) sb.AppendLine("  <" + Short(go) + "> " + slider.value.ToString("0.##", CultureInfo.InvariantCulture));
             Image image = go.GetComponent<Image>();
-            if (image && image.fillAmount < 1f) sb.AppendLine("  " + go.name + " fill " + image.fillAmount.ToString("0.##", CultureInfo.InvariantCulture));
+            if (image && image.fillAmount < 1f) sb.AppendLine("  " + Short(go) + " fill " + image.fillAmount.ToString("0.##", CultureInfo.InvariantCulture));
         }
         return sb.ToString().TrimEnd();
+    }
+
+    // The path below the scene's canvas or world, which Find takes too.
+    static string Short(GameObject go)
+    {
+        string path = PathOf(go);
+        return path.StartsWith("Scene/") ? path.Substring(path.IndexOf('/', 6) + 1) : path;
     }
 
     public string Tap(string target)
