@@ -69,7 +69,8 @@ public class Commands
         int number;
         if (int.TryParse(target, out number) && number >= 1 && number <= shownButtons.Count) return shownButtons[number - 1];
         List<GameObject> found = Engine.AllObjects(false).Where(g => { string p = PathOf(g); return p == target || p.EndsWith("/" + target); }).ToList();
-        if (found.Count > 1) found = found.Where(g => g.GetComponent<Button>() || g.GetComponent<Slider>()).DefaultIfEmpty(found[0]).ToList();
+        List<GameObject> controls = found.Where(g => g.GetComponent<Button>() || g.GetComponent<Slider>()).ToList();
+        if (controls.Count > 0) found = controls;
         if (found.Count == 0) throw new ArgumentException("no active object " + target);
         if (found.Count > 1) throw new ArgumentException(target + " is ambiguous: " + string.Join(", ", found.Select(PathOf)));
         return found[0];

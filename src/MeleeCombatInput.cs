@@ -21,10 +21,10 @@ public class MeleeCombatInput : MonoBehaviour {
 			sensitivity = PlayerPrefs.GetFloat("sensitivity", 0.5f);
 		}
 		if(gameInterface && joystick) {
+			// The slider's listener fires only when the value changes, so the joystick is set here.
+			joystick.sensitivity = sensitivity;
 			if(gameInterface.SensitivitySlider) {
 				gameInterface.SensitivitySlider.onValueChanged.AddListener(SetSensivityBySlider);
-				// Assigning the value triggers the listener just added, which also pushes the
-				// stored sensitivity to the joystick.
 				gameInterface.SensitivitySlider.value = sensitivity;
 			}
 			if(gameInterface.SensitivityButton) {
