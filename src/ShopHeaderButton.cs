@@ -14,14 +14,11 @@ public class ShopHeaderButton : MonoBehaviour
 
     public Button button { get { return GetComponent<Button>(); } }
 
+    // Горит только эта кнопка, остальные кнопки шапки гаснут.
     public void SetSpriteOn()
     {
-        SetSprite(spriteOn);
-    }
-
-    public void SetSpriteOff()
-    {
-        SetSprite(spriteOff);
+        foreach (var other in GetComponentInParent<ShopHeaderButtons>().buttons)
+            other.SetSprite(other == this ? spriteOn : other.spriteOff);
     }
 
     private void SetSprite(Sprite sprite)

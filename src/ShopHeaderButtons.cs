@@ -17,14 +17,7 @@ public class ShopHeaderButtons : MonoBehaviour
 
     private void SelectButton(ShopHeaderButton selected)
     {
-        foreach (var button in buttons)
-        {
-            if (button == selected)
-                button.SetSpriteOn();
-            else
-                button.SetSpriteOff();
-        }
-
+        selected.SetSpriteOn();
         if (setShopAction != null)
             setShopAction(selected.shopType);
     }
