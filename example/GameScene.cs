@@ -237,7 +237,6 @@ public class GameScene
 
         Transform pause = Panel(menu, MenuState.Pause, "Pause");
         Btn("Continue", pause, "CONTINUE", menu.ContinueGame);
-        Btn("Shop", pause, "SHOP", menu.OpenShop);
         Btn("Settings", pause, "SETTINGS", menu.OpenSettings);
         Btn("Menu", pause, "MENU", menu.OpenMenu);
 

@@ -29,5 +29,6 @@ public class EnemyBot : MonoBehaviour, vIDamageReceiver
             onDead(gameObject);
         if (QuestController.Instance)
             QuestController.Instance.KillMonster(monsterName);
+        Destroy(gameObject);
     }
 }

@@ -77,6 +77,8 @@ public class QuestController : MonoBehaviour
     public void StartRound()
     {
         bossKills = 0;
+        if (changeBossKills != null)
+            changeBossKills(bossKills);
         // Если список квестов не пустой.
         int mnSize = MonsterNames.Length;
         // With no quests built (empty MonsterNames or maxN of 0), a new round only resets boss
@@ -206,13 +208,12 @@ public class QuestController : MonoBehaviour
 		int mid = mnLength / 2;
 		int oldID = extraQuestsMonsters[num];
 		QuestsList[MonsterNames[oldID]].isActive = false;
-		// N grows by one per claim up to maxN (5, 6 … 10 with the defaults). kills is reset only
-		// while N grows.
+		// N grows by one per claim up to maxN (5, 6 … 10 with the defaults).
 		if ( QuestsList[MonsterNames[oldID]].N < maxN )
 		{
 			QuestsList[MonsterNames[oldID]].N++;
-			QuestsList[MonsterNames[oldID]].kills = 0;
 		}
+		QuestsList[MonsterNames[oldID]].kills = 0;
 		// oldID is still in extraQuestsMonsters at this point, so the random draws cannot return
 		// it.
 		if (  mnLength <= 3 )
