@@ -92,7 +92,7 @@ public class Commands
             {
                 shownButtons.Add(go);
                 Text label = go.GetComponentInChildren<Text>();
-                sb.AppendLine("  [" + shownButtons.Count + "] " + Short(go) + (label && label.text.Length > 0 ? " \"" + label.text + "\"" : string.Empty) + (button.interactable ? string.Empty : " (not interactable)"));
+                sb.AppendLine("  [" + shownButtons.Count + "] " + Short(go) + (label && label.text.Length > 0 ? " \"" + label.text + "\"" : button.image && button.image.sprite ? " (" + button.image.sprite.name + ")" : string.Empty) + (button.interactable ? string.Empty : " (not interactable)"));
             }
             if (go.GetComponent<IPointerDownHandler>() != null) sb.AppendLine("  (press) " + Short(go));
             Slider slider = go.GetComponent<Slider>();

@@ -204,6 +204,7 @@ namespace UnityEngine
         static readonly string[] layers = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "", "Enemy", "Player", "Wall" };
 
         public static implicit operator int(LayerMask mask) { return mask.value; }
+        public override string ToString() { return value.ToString(); }
         public static implicit operator LayerMask(int v) { return new LayerMask { value = v }; }
 
         public static int NameToLayer(string layerName)
