@@ -38,7 +38,6 @@ namespace UnityEngine
         {
             GameObject copy = new GameObject(source.name, false);
             copy.layer = source.layer;
-            copy.tag = source.tag;
             copy.active = source.active;
             map[source] = copy;
             foreach (Component c in source.components)

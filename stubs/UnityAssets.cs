@@ -1,5 +1,5 @@
-// Stand-in for Unity's asset and rendering types, audio and particles: plain holders that keep what is
-// set (no rendering, no sound is played; sounds are logged), PlayerPrefs kept in a file under
+// Stand-in for Unity's asset and rendering types and particles: plain holders that keep what is
+// set (nothing is rendered), PlayerPrefs kept in a file under
 // Application.persistentDataPath, and JsonUtility over System.Text.Json with fields.
 using System;
 using System.Collections.Generic;
@@ -65,18 +65,6 @@ namespace UnityEngine
         public void Stop(bool withChildren = true) { isPlaying = false; }
     }
 
-    public class AudioClip : Object { }
-
-    public class AudioSource : Behaviour
-    {
-        public AudioClip clip;
-        public float volume = 1f;
-        public bool mute, loop;
-
-        public void Play() { Debug.Log("[sound] play " + (clip ? clip.name : "nothing") + " at volume " + volume.ToString("0.##", CultureInfo.InvariantCulture)); }
-        public void PlayOneShot(AudioClip shot, float volumeScale = 1f) { Debug.Log("[sound] one shot " + (shot ? shot.name : "nothing") + " at volume " + (volume * volumeScale).ToString("0.##", CultureInfo.InvariantCulture)); }
-    }
-
     public static class PlayerPrefs
     {
         static Dictionary<string, string> prefs;
@@ -105,10 +93,8 @@ namespace UnityEngine
 
         public static void Save() { File.WriteAllText(FilePath, JsonSerializer.Serialize(Prefs)); }
         public static bool HasKey(string key) { return Prefs.ContainsKey(key); }
-        public static void DeleteKey(string key) { Prefs.Remove(key); Save(); }
         public static void SetInt(string key, int value) { Set(key, value.ToString(CultureInfo.InvariantCulture)); }
         public static void SetFloat(string key, float value) { Set(key, value.ToString("R", CultureInfo.InvariantCulture)); }
-        public static void SetString(string key, string value) { Set(key, value); }
 
         public static int GetInt(string key, int defaultValue = 0)
         {
@@ -121,8 +107,6 @@ namespace UnityEngine
             float v;
             return Prefs.ContainsKey(key) && float.TryParse(Prefs[key], NumberStyles.Float, CultureInfo.InvariantCulture, out v) ? v : defaultValue;
         }
-
-        public static string GetString(string key, string defaultValue = "") { return Prefs.ContainsKey(key) ? Prefs[key] : defaultValue; }
     }
 
     public static class JsonUtility
@@ -131,7 +115,6 @@ namespace UnityEngine
         static readonly JsonSerializerOptions pretty = new JsonSerializerOptions { IncludeFields = true, WriteIndented = true };
 
         public static string ToJson(object obj, bool prettyPrint = false) { return JsonSerializer.Serialize(obj, obj.GetType(), prettyPrint ? pretty : options); }
-        public static T FromJson<T>(string json) { return JsonSerializer.Deserialize<T>(json, options); }
 
         // Overwrites only the public fields that the text holds.
         public static void FromJsonOverwrite(string json, object objectToOverwrite)

@@ -43,11 +43,6 @@ namespace UnityEngine
         {
             if (obj) Engine.ScheduleDestroy(obj, t);
         }
-
-        public static T FindObjectOfType<T>() where T : class
-        {
-            return Engine.AllObjects(false).SelectMany(g => g.components).OfType<T>().FirstOrDefault();
-        }
     }
 
     public class ScriptableObject : Object
@@ -62,9 +57,6 @@ namespace UnityEngine
         Transform ownTransform;
 
         public int layer;
-        public string tag = "Untagged";
-
-        public GameObject() : this("New Game Object") { }
 
         public GameObject(string name, params Type[] types) : this(name, true)
         {
@@ -128,7 +120,6 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() { return components.Where(c => !c.destroyed).OfType<T>().FirstOrDefault(); }
-        public Component GetComponent(Type type) { return components.FirstOrDefault(c => !c.destroyed && type.IsInstanceOfType(c)); }
         public T[] GetComponents<T>() { return components.Where(c => !c.destroyed).OfType<T>().ToArray(); }
 
         public T GetComponentInChildren<T>(bool includeInactive = false) { return GetComponentsInChildren<T>(includeInactive).FirstOrDefault(); }
@@ -157,19 +148,6 @@ namespace UnityEngine
             }
             return default(T);
         }
-
-        // Finds an active object by name, or by a path of names separated by '/'.
-        public static GameObject Find(string path)
-        {
-            string[] parts = path.Split('/');
-            foreach (GameObject root in Engine.roots.ToArray())
-            {
-                if (root.name != parts[0] || !root.activeInHierarchy) continue;
-                Transform t = parts.Length == 1 ? root.transform : root.transform.Find(string.Join("/", parts.Skip(1)));
-                if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
-            }
-            return Engine.AllObjects(false).FirstOrDefault(g => g.name == path);
-        }
     }
 
     public class Component : Object
@@ -177,10 +155,8 @@ namespace UnityEngine
         [JsonIgnore] public GameObject gameObject { get; internal set; }
         [JsonIgnore] public Transform transform { get { return gameObject.transform; } }
         [JsonIgnore] public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
-        [JsonIgnore] public string tag { get { return gameObject.tag; } }
 
         public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
         public T[] GetComponents<T>() { return gameObject.GetComponents<T>(); }
         public T GetComponentInChildren<T>(bool includeInactive = false) { return gameObject.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return gameObject.GetComponentsInChildren<T>(includeInactive); }
@@ -214,7 +190,6 @@ namespace UnityEngine
             if (routine != null) routine.stopped = true;
         }
 
-        public void StopAllCoroutines() { Engine.StopCoroutines(this); }
     }
 
     public class Transform : Component, IEnumerable
@@ -239,8 +214,6 @@ namespace UnityEngine
         }
 
         public Transform parent { get { return parentTransform; } set { SetParent(value, true); } }
-        public int childCount { get { return children.Count; } }
-        public Transform GetChild(int i) { return children[i]; }
         public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
 
         public Vector3 position
@@ -255,16 +228,13 @@ namespace UnityEngine
             set { localRotation = parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value; }
         }
 
-        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
         public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
         public Vector3 up { get { return rotation * Vector3.up; } }
         public Vector3 forward { get { return rotation * Vector3.forward; } }
-        public Vector3 right { get { return rotation * Vector3.right; } }
 
         public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
         public void Translate(Vector3 translation) { position += rotation * translation; }
         public void Rotate(Vector3 eulers) { localRotation = localRotation * Quaternion.Euler(eulers); }
-        public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
 
         public void SetParent(Transform newParent) { SetParent(newParent, true); }
 
@@ -285,17 +255,6 @@ namespace UnityEngine
                 rotation = rot;
             }
             Engine.ActiveChanged(gameObject, was);
-        }
-
-        public Transform Find(string path)
-        {
-            Transform t = this;
-            foreach (string part in path.Split('/'))
-            {
-                t = t.children.FirstOrDefault(c => c.name == part);
-                if (t == null) return null;
-            }
-            return t;
         }
     }
 
@@ -335,9 +294,6 @@ namespace UnityEngine
 
     public static class Application
     {
-        public delegate void LogCallback(string condition, string stackTrace, LogType type);
-        public static event LogCallback logMessageReceived;
-
         // Saved files go under the folder that the GAME_DATA_PATH environment variable names.
         public static string persistentDataPath
         {
@@ -349,21 +305,12 @@ namespace UnityEngine
                 return path;
             }
         }
-
-        internal static void Log(string message, LogType type)
-        {
-            Console.WriteLine(message);
-            if (logMessageReceived != null) logMessageReceived(message, string.Empty, type);
-        }
     }
-
-    public enum LogType { Error, Assert, Warning, Log, Exception }
 
     public static class Debug
     {
-        public static void Log(object message) { Application.Log(message == null ? "Null" : message.ToString(), LogType.Log); }
-        public static void LogWarning(object message) { Application.Log(message == null ? "Null" : message.ToString(), LogType.Warning); }
-        public static void LogError(object message) { Application.Log(message == null ? "Null" : message.ToString(), LogType.Error); }
+        public static void Log(object message) { Console.WriteLine(message == null ? "Null" : message.ToString()); }
+        public static void LogError(object message) { Console.Error.WriteLine(message == null ? "Null" : message.ToString()); }
     }
 
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
