@@ -135,6 +135,7 @@ public class GameScene
         vgc.currentController = player;
         playerController.personController = player;
         Sphere(Obj("PlayerChecker", playerObject.transform), 1f, true).gameObject.AddComponent<PlayerChecker>();
+        PlayerChecker checkerPrefab = Sphere(Obj("PlayerChecker", prefabs.transform), 1f, true).gameObject.AddComponent<PlayerChecker>();
         Transform cameraStart = Obj("CameraStart", playerObject.transform, 0, 2, 0).transform;
         Transform cameraTarget = Obj("CameraTarget", playerObject.transform, 0, 3, -6).transform;
         GameObject cameraObject = Obj("MainCamera", world, 0, 3, -6);
@@ -196,6 +197,7 @@ public class GameScene
         menu.gameInterface = hud;
         menu.questController = quests;
         menu.botsController = bots;
+        menu.playerCheckerPrefab = checkerPrefab;
         bots.gameInterface = hud;
         menu.panels = new GameObject[9];
 
@@ -290,7 +292,7 @@ public class GameScene
         Button resurrect = Btn("Resurrect", lose, null, losePanel.BuyRessurrection);
         losePanel.AmazonPriceText = Label("Price", resurrect.transform);
         Btn("NewRound", lose, "NEW ROUND", menu.NewRound);
-        Btn("Menu", lose, "MENU", menu.OpenMenu);
+        Btn("Menu", lose, "MENU", () => { menu.NewRound(); menu.OpenMenu(); });
     }
 
     Transform Panel(MenuManager menu, MenuState state, string name)

@@ -18,6 +18,7 @@ public class MenuManager : MonoBehaviour
     public QuestController questController;
     public GameIntreface gameInterface;
     public BotsController botsController;
+    public PlayerChecker playerCheckerPrefab;   // Датчик подбора: прежний уничтожает себя при смерти игрока.
 
     private void Awake()
     {
@@ -82,12 +83,13 @@ public class MenuManager : MonoBehaviour
         Revive();
     }
 
-    // Игрок снова жив, цикл ботов (он кончается со смертью) перезапускается, возврат в игру.
+    // Игрок снова жив и получает новый датчик подбора, цикл ботов (он кончается со смертью) перезапускается, возврат в игру.
     private void Revive()
     {
         var player = vGameController.instance.currentController;
         player.currentHealth = player.maxHealth;
         player.isDead = false;
+        Instantiate(playerCheckerPrefab, player.transform);
         botsController.StartWorking();
         ContinueGame();
     }

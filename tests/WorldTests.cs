@@ -82,6 +82,19 @@ public class WorldTests : SceneTest
     }
 
     [Fact]
+    public void PlayerBackFromDeathPicksUpAndDiesAgain()
+    {
+        Run("tap FirstScreen/Play", "hit Player 100", "tap Lose/Resurrect", "go Bonuses/GoldBonus");
+        Assert.Equal(181, Save.MONEY);
+        Run("hit Player 100", "tap Lose/Menu", "tap FirstScreen/Play");
+        Assert.False(scene.player.isDead);
+        Run("go Bonuses/PotionBonus");
+        Assert.Equal("1", Text("Game/Potions"));
+        Run("hit Player 100");
+        Assert.Equal(MenuState.WinLose, MenuManager.Instance.currentState);
+    }
+
+    [Fact]
     public void PotionNotUsedAtFullHealthOrWithNoneLeft()
     {
         Run("tap FirstScreen/Play");
