@@ -19,6 +19,7 @@ public class SkinsShop : Shop
     private Dictionary<string, ModelPrefabs> modelsDictionary = new Dictionary<string, ModelPrefabs>();
 
     private string currentSkinName = string.Empty;
+    private int currentHero = 0;
 
     public override void Init()
     {
@@ -36,6 +37,8 @@ public class SkinsShop : Shop
 
         var skins = LANRIDORCloud.ReadSheet<SkinCloudData>(GBNHZinit.CloudBalanceId, sheetName);
         if (skins == null || skins.Length <= 0) return;
+        if (SaveManager.Instance)
+            currentHero = SaveManager.Instance.saveCell.CURRENT_HERO;
         
         // This is the saved row index of the current hero's selected skin. It is 0 when there is
         // no SaveManager.
@@ -123,6 +126,21 @@ public class SkinsShop : Shop
     public override void OpenShop()
     {
         base.OpenShop();
+        if (SaveManager.Instance && currentHero != SaveManager.Instance.saveCell.CURRENT_HERO)
+        {
+            // Ownership and the skin in hand are reloaded from the new hero's save.
+            currentHero = SaveManager.Instance.saveCell.CURRENT_HERO;
+            var hero = SaveManager.Instance.saveCell.Heroes[currentHero];
+            var index = 0;
+            foreach (var skin in skinsDictionary)
+            {
+                skin.Value.isBought = skin.Value.price == 0 || hero.skins[index].isBought;
+                if (index == hero.currentSkin)
+                    currentSkinName = skin.Key;
+                shopItemsDictionary[skin.Value.name].SetChanged(false);
+                shopItemsDictionary[skin.Value.name].SetShopItem(shopType, skin.Value.price, skin.Value.name, skin.Key, skin.Value.isBought, index++ == hero.currentSkin);
+            }
+        }
         foreach (var skinItem in shopItemsDictionary.Values)
             skinItem.gameObject.SetActive(true);
     }

@@ -173,6 +173,21 @@ public class ShopTests : SceneTest
     }
 
     [Fact]
+    public void SkinsFollowTheChosenHero()
+    {
+        Save.MONEY = 2000;
+        Run("tap FirstScreen/Shop", "tap Tabs/Skins", "tap " + RedKnight, "tap Tabs/Heroes", "tap " + DarkKnight, "tap Tabs/Skins");
+        Assert.Equal(new[] { "IN HAND", "150" }, new[] { Price(DefaultSkin), Price(RedKnight) });
+        Run("tap " + RedKnight, "tap " + DefaultSkin);
+        Assert.Equal("1200", Gold);
+        Start();
+        Run("tap FirstScreen/Shop", "tap Tabs/Heroes", "tap " + Knight, "tap Tabs/Skins");
+        Assert.Equal(new[] { "EQUIP", "IN HAND" }, new[] { Price(DefaultSkin), Price(RedKnight) });
+        Run("tap Tabs/Heroes", "tap " + DarkKnight, "tap Tabs/Skins");
+        Assert.Equal(new[] { "IN HAND", "EQUIP" }, new[] { Price(DefaultSkin), Price(RedKnight) });
+    }
+
+    [Fact]
     public void ReequipIsFreeAndABoughtTotemRefills()
     {
         Run("tap FirstScreen/Shop", "tap Tabs/Weapons", "tap " + Axe, "tap " + Sword);
