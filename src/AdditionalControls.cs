@@ -108,13 +108,13 @@ public class AdditionalControls : MonoBehaviour
 
 	void UncheckButton(PointerEventData data, ControlsButton button)
 	{
-		// With the opposite button shown, releasing forward leaves the axis at -1 and releasing
-		// backward leaves it at 0; with only one button shown, release always returns it to 0.
+		// With the opposite button still held, releasing forward leaves the axis at -1 and releasing
+		// backward leaves it at 1; otherwise release returns it to 0.
 		bool buttonControlled = ((button.forward && backwardButton.active) || (!button.forward && forwardButton.active));
 
 		if (buttonControlled)
 		{
-			UpdateVirtualAxis(!button.forward ? 0f : -1f);
+			UpdateVirtualAxis(!button.forward ? 1f : -1f);
 			return;
 		}
 

@@ -154,11 +154,11 @@ public class BonusCounter : MonoBehaviour
                     {
                         if (consumables.amount < consumables.max || consumables.max <= 0)
                         {
+                            consumables.amount++;
                             if (helper.Contains("HEALTH") && helper.Contains("POTION") && SetHealthPotion != null)
                             {
                                 SetHealthPotion(consumables.amount);
                             }
-                            consumables.amount++;
                         }
                         break;
                     }

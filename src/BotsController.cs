@@ -197,7 +197,8 @@ public class BotsController : MonoBehaviour
         {
             for (var i = 0; i < count; i++)
             {
-                Destroy(botsList[i].gameObject);
+                if (botsList[i] != null)
+                    Destroy(botsList[i].gameObject);
             }
             botsList.Clear();
         }
@@ -206,7 +207,8 @@ public class BotsController : MonoBehaviour
         {
             for (var i = 0; i < count2; i++)
             {
-                Destroy(monstersList2[i].gameObject);
+                if (monstersList2[i] != null)
+                    Destroy(monstersList2[i].gameObject);
             }
             monstersList2.Clear();
         }
@@ -302,7 +304,8 @@ public class BotsController : MonoBehaviour
 			        monstersList2[i].transform.position = nearestPoints.RandomItem().position;
 	        }
 
-	        if (aliveMobs + aliveMobs2 < maxBotsNumber)
+	        // With no point in the ring and no boss point, nothing spawns this tick.
+	        if (aliveMobs + aliveMobs2 < maxBotsNumber && (nearestPoints.Count != 0 || (bossesPoints != null && bossesPoints.Count > 0)))
             {
                 // Fills the gap in a single tick: max 10 with 7 alive tries three spawns.
                 for (var j = aliveMobs+aliveMobs2; j < maxBotsNumber; j++)
@@ -520,7 +523,7 @@ public class BotsController : MonoBehaviour
                                         }
                                     }
 
-                                    if (gameInterface)
+                                    if (questController && questController.QuestInterface)
                                     {
                                         if (bossNameUI)
                                         {

@@ -74,9 +74,9 @@ public class CharacteristicsShop : Shop
                 var chara = new Characteristics();
                 chara.name = charaCloudData[i].name;
 
-                // Spaces and hyphens become underscores, e.g. "Max Speed" and "Max-Speed" both
-                // give "Max_Speed". Save stat names are compared to this exact key.
-                var key = chara.name.Replace(" ", "_").Replace("-", "_").Trim();
+                // After trimming, spaces and hyphens become underscores, e.g. "Max Speed" and
+                // "Max-Speed" both give "Max_Speed". Save stat names are compared to this exact key.
+                var key = chara.name.Trim().Replace(" ", "_").Replace("-", "_");
 
                 chara.baseValue = charaCloudData[i].baseValue;
 
@@ -106,7 +106,7 @@ public class CharacteristicsShop : Shop
         {
             for (int i = 0; i < charaPriceCloudData.Length; i++)
             {
-                string d = charaPriceCloudData[i].name.Replace(" ", "_").Replace("-", "_").Trim();
+                string d = charaPriceCloudData[i].name.Trim().Replace(" ", "_").Replace("-", "_");
                 // A price row whose name has no matching skills row throws KeyNotFoundException.
                 charaDict[d].prices = new int[] {
                           charaPriceCloudData[i].price1,
@@ -142,7 +142,7 @@ public class CharacteristicsShop : Shop
             if (AbilityShopItems[i] != null)
             {
                 // Abilities with no matching sheet row get no prices and no UpgradeEvent handler.
-                string key = AbilityShopItems[i].abilityTypeName.Replace(" ", "_").Replace("-", "_").Trim();
+                string key = AbilityShopItems[i].abilityTypeName.Trim().Replace(" ", "_").Replace("-", "_");
                 if (charaDict.ContainsKey(key))
                 {
                     AbilityShopItems[i].SetAbility(charaDict[key].prices, charaDict[key].level);
@@ -180,7 +180,7 @@ public class CharacteristicsShop : Shop
                 // Levels and items are reloaded from the new hero's stats.
                 foreach (var item in AbilityShopItems)
                 {
-                    string key = item.abilityTypeName.Replace(" ", "_").Replace("-", "_").Trim();
+                    string key = item.abilityTypeName.Trim().Replace(" ", "_").Replace("-", "_");
                     if (!charaDict.ContainsKey(key)) continue;
                     charaDict[key].level = charaStatsDict.ContainsKey(key) ? SaveManager.Instance.saveCell.Heroes[currentHero].stats[charaStatsDict[key]].level : 0;
                     item.SetAbility(charaDict[key].prices, charaDict[key].level);
@@ -197,7 +197,7 @@ public class CharacteristicsShop : Shop
     {
         if (MoneyController.Instance != null)
         {
-            string key = ability.abilityTypeName.Replace(" ", "_").Replace("-", "_").Trim();
+            string key = ability.abilityTypeName.Trim().Replace(" ", "_").Replace("-", "_");
             if (charaDict.ContainsKey(key))
             {
                 // The next level's cost is prices[level], e.g. level 2 costs price3.
@@ -215,8 +215,8 @@ public class CharacteristicsShop : Shop
                     if (SaveManager.Instance)
                     {
                         int listCount = SaveManager.Instance.saveCell.Heroes[currentHero].stats.Count;
-                        // Only the first save stat with this name is incremented, then the whole
-                        // save is written.
+                        // Only the first save stat with this name is incremented; a stat missing
+                        // from the save is added at the new level. Then the whole save is written.
                         for (int i = 0; i < listCount; i++)
                         {
                             if (SaveManager.Instance.saveCell.Heroes[currentHero].stats[i].name.Equals(key))
@@ -225,6 +225,8 @@ public class CharacteristicsShop : Shop
                                 break;
                             }
                         }
+                        if (SaveManager.Instance.saveCell.Heroes[currentHero].stats.FindIndex(x => x.name.Equals(key)) < 0)
+                            SaveManager.Instance.saveCell.Heroes[currentHero].stats.Add(new CharacteristicData { name = key, level = charaDict[key].level });
                         SaveManager.Instance.SaveData();
                     }
                     if (ChangeItemNameAction != null)

@@ -203,9 +203,9 @@ public class Chest : MonoBehaviour {
         while (d > 0)
         {
             yield return null;
-            delta = moveSpeed * sign * Time.fixedDeltaTime;
-            // d falls by the step size each frame, so the chest travels distance plus at most one
-            // step: distance 2, speed 1 and a 0.02 fixed step take 100 frames.
+            delta = moveSpeed * sign * Time.deltaTime;
+            // d falls by the frame's step, so the chest travels distance plus at most one step:
+            // distance 2 and speed 1 take 2 seconds at any frame rate.
             d += (delta < 0) ? delta : -delta;
             selfTransform.Translate(0, delta, 0);
 

@@ -135,7 +135,8 @@ public class ConsumablesShop : Shop
     {
         base.OpenShop();
 
-        ViewStats();
+        if (hasSaveCell)
+            ViewStats();
     }
 
     public void BuyConsumableItem(ConsumableShopItem item)

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.Events;
 
@@ -100,20 +101,21 @@ public class QuestController : MonoBehaviour
                 // quest is active.
                 if (MonsterNames.Length >= extraQuestsNumber)
                 {
-                    int randomID = 0, halfSize = mnSize / 2;
+                    int randomID = 0, halfSize = (mnSize + 1) / 2;
                     for (int i = 0; i < extraQuestsNumber; i++)
                     {
                         // Even slots draw from the first half of MonsterNames and odd slots from
                         // the second. With 8 names halfSize is 4, so even slots pick 0 to 3 and
-                        // odd slots pick 4 to 7. Each half needs as many free ids as slots of its
-                        // parity, or the do-while never ends.
+                        // odd slots pick 4 to 7; with 5 names the first half holds 0 to 2. Each
+                        // half has at least as many ids as slots of its parity.
                         if (i % 2 == 0)
                         {
-							// With three names or fewer, every even slot gets id 0. Odd slots draw
-							// from 1 to mnSize-1 with no duplicate check.
+							// With three names or fewer, an even slot gets the first id not in use.
+							// Odd slots draw from 1 to mnSize-1.
 							if ( mnSize <= 3 )
 							{
 								randomID = 0;
+								while (extraQuestsMonsters.Contains(randomID)) randomID++;
 							}
 							else
 							{
@@ -131,7 +133,7 @@ public class QuestController : MonoBehaviour
 							else
 							{
 								do{
-									randomID = halfSize +( Random.Range(0, 100) % halfSize );
+									randomID = halfSize +( Random.Range(0, 100) % (mnSize - halfSize) );
 								}while( extraQuestsMonsters.Contains( randomID ) );
 							}
 
@@ -205,7 +207,7 @@ public class QuestController : MonoBehaviour
 	public void GenerateQuest( int num )
 	{
 		int randomID = 0, mnLength = MonsterNames.Length;
-		int mid = mnLength / 2;
+		int mid = (mnLength + 1) / 2;
 		int oldID = extraQuestsMonsters[num];
 		QuestsList[MonsterNames[oldID]].isActive = false;
 		// N grows by one per claim up to maxN (5, 6 … 10 with the defaults).
@@ -215,7 +217,7 @@ public class QuestController : MonoBehaviour
 		}
 		QuestsList[MonsterNames[oldID]].kills = 0;
 		// oldID is still in extraQuestsMonsters at this point, so the random draws cannot return
-		// it.
+		// it, unless every other id it could take is in use.
 		if (  mnLength <= 3 )
 		{
 			// For small lists, up to 11 random draws are made, then the first id not in use is
@@ -233,6 +235,7 @@ public class QuestController : MonoBehaviour
 			}while( extraQuestsMonsters.Contains( randomID ) );
 			if ( randomID < 0 || randomID >= mnLength )
 			{
+				randomID = oldID;
 				for ( int x=0; x < mnLength; x ++ )
 				{
 					if ( !extraQuestsMonsters.Contains( x ) )
@@ -242,6 +245,9 @@ public class QuestController : MonoBehaviour
 					}
 				}
 			}
+		}else if (Enumerable.Range(oldID < mid ? 0 : mid, oldID < mid ? mid : mnLength - mid).All(extraQuestsMonsters.Contains))
+		{
+			randomID = oldID;
 		}else
 		{
 			// The new id stays in the same half as the old one, which keeps the even/odd split
@@ -255,7 +261,7 @@ public class QuestController : MonoBehaviour
 			else
 			{
 				do{
-					randomID = mid + Random.Range(0, 100) % mid;
+					randomID = mid + Random.Range(0, 100) % (mnLength - mid);
 				}while( extraQuestsMonsters.Contains(randomID ));
 			}
 		}
@@ -280,7 +286,8 @@ public class QuestController : MonoBehaviour
 
             if (changeBossKills != null)
                 changeBossKills(bossKills);
-            QuestInterface.SetTaskBossText(false, string.Empty);
+            if (QuestInterface)
+                QuestInterface.SetTaskBossText(false, string.Empty);
         }
     }
 

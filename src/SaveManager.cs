@@ -25,11 +25,12 @@ public class SaveManager : MonoBehaviour
         File.WriteAllText(SavePath, JsonUtility.ToJson(saveCell));
     }
 
-    // Оружие 0 в руках, остальные не куплены.
+    // Сохранённые слоты остаются; в новом сохранении оружие 0 в руках, остальные не куплены.
     public void SetWeapons(int count)
     {
-        saveCell.Weapons = new WeaponData[count];
-        for (int i = 0; i < count; i++)
+        int saved = saveCell.Weapons == null ? 0 : saveCell.Weapons.Length;
+        Array.Resize(ref saveCell.Weapons, count);
+        for (int i = saved; i < count; i++)
             saveCell.Weapons[i] = new WeaponData { state = i == 0 ? 2 : 0 };
     }
 

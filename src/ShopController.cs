@@ -38,8 +38,12 @@ public class ShopController : MonoBehaviour {
             }
         
             // Подписываемся на кнопки выбора магазина.
+            // Awake may have subscribed already; the handler is kept once.
             if (shopButtons)
+            {
+                shopButtons.setShopAction -= SetCurrentShop;
                 shopButtons.setShopAction += SetCurrentShop;
+            }
 
             isInited = true;
         }

@@ -56,8 +56,9 @@ public class SkinsShop : Shop
             // name, so panel lookups go through the data's name field.
             skinsDictionary.Add(skinName, skin);
             // A price of 0 always counts as owned. Otherwise ownership is read by position, so the
-            // saved skins array must follow sheet row order and be at least as long as the sheet.
-            skin.isBought = skin.price == 0 ||
+            // saved skins array must follow sheet row order and be at least as long as the sheet;
+            // with no SaveManager, a priced skin is not owned.
+            skin.isBought = skin.price == 0 || SaveManager.Instance &&
                             SaveManager.Instance.saveCell.Heroes[SaveManager.Instance.saveCell.CURRENT_HERO].skins[index]
                                 .isBought;
 

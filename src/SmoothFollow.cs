@@ -60,10 +60,9 @@ public class SmoothFollow : MonoBehaviour
             transform.position = position;
 
             // Blends rotation by how far the follower is along the start-to-target line: 0 uses
-            // the start rotation, 1 the target's. This reads wallClipStartPos even when wall clip
-            // is off.
-            float dist = (transform.position - wallClipStartPos.position).magnitude / (wallClipStartPos.position - target.position).magnitude;
-            var wallClipRot = Quaternion.Lerp(wallClipStartPos.rotation, target.rotation, dist);
+            // the start rotation, 1 the target's. With no start point, the target's is used.
+            float dist = wallClipStartPos ? (transform.position - wallClipStartPos.position).magnitude / (wallClipStartPos.position - target.position).magnitude : 1f;
+            var wallClipRot = wallClipStartPos ? Quaternion.Lerp(wallClipStartPos.rotation, target.rotation, dist) : target.rotation;
 
             transform.rotation = Quaternion.Lerp(transform.rotation, wallClipRot, Time.deltaTime * rotationDamping);
         }

@@ -77,9 +77,9 @@ public class WeaponShop : Shop
             var itemMaxValue = 0.0f;
             var playerMaxValue = 0.0f;
             var index = 0;
-            // Save slots are created to match the sheet only when none exist yet. Existing slots
-            // are kept as they are.
-            if (SaveManager.Instance.saveCell.Weapons == null || SaveManager.Instance.saveCell.Weapons.Length == 0)
+            // Save slots are added when the sheet has more rows than the save. Existing slots are
+            // kept as they are.
+            if (SaveManager.Instance.saveCell.Weapons == null || SaveManager.Instance.saveCell.Weapons.Length < weaponsCloudDatas.Length)
                 SaveManager.Instance.SetWeapons(weaponsCloudDatas.Length);
             foreach (var wp in weaponsCloudDatas)
             {

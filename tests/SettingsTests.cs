@@ -112,10 +112,12 @@ public class SettingsTests : SceneTest
     }
 
     [Fact]
-    public void ReleasingForwardWhileBackwardIsHeldLeavesMinusOne()
+    public void ReleasingOneButtonWhileTheOtherIsHeldGoesTheOtherWay()
     {
         Run("tap FirstScreen/Play", "press Forward", "press Backward", "release Forward");
         Assert.Equal(-1f, Axis);
+        Run("press Forward", "release Backward");
+        Assert.Equal(1f, Axis);
     }
 
     [Fact]

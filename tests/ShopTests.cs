@@ -48,11 +48,20 @@ public class ShopTests : SceneTest
         Run("tap FirstScreen/Shop");
         Assert.Equal(new[] { "1", "60" }, new[] { Text(Health), Price(Upgrade) });
 
-        Save.Heroes[0].stats[0].level = 9;
+        // A stat missing from the hero's save is added when it is bought.
+        Save.Heroes[0].stats.RemoveAt(0);
         SaveManager.Instance.SaveData();
         Start();
         Run("tap FirstScreen/Shop", "tap " + Upgrade);
-        Assert.Equal(new[] { "10", "MAX", "110" }, new[] { Text(Health), Price(Upgrade), Gold });
+        Start();
+        Run("tap FirstScreen/Shop");
+        Assert.Equal("1", Text(Health));
+
+        Save.Heroes[0].stats.Find(s => s.name == "HEALTH").level = 9;
+        SaveManager.Instance.SaveData();
+        Start();
+        Run("tap FirstScreen/Shop", "tap " + Upgrade);
+        Assert.Equal(new[] { "10", "MAX", "60" }, new[] { Text(Health), Price(Upgrade), Gold });
         Assert.False(Get<Button>(Upgrade).interactable);
     }
 
@@ -67,6 +76,13 @@ public class ShopTests : SceneTest
         Run("tap FirstScreen/Shop", "tap Tabs/Weapons");
         Assert.Equal(new[] { "EQUIP", "IN HAND" }, new[] { Price(Sword), Price(Axe) });
         Assert.Equal(new[] { 1, 2, 0 }, System.Array.ConvertAll(Save.Weapons, w => w.state));
+
+        // A save from before the sheet grew keeps its slots and gets the new one.
+        System.Array.Resize(ref Save.Weapons, 2);
+        SaveManager.Instance.SaveData();
+        Start();
+        Run("tap FirstScreen/Shop", "tap Tabs/Weapons");
+        Assert.Equal(new[] { "EQUIP", "IN HAND", "250" }, new[] { Price(Sword), Price(Axe), Price(Hammer) });
 
         float[] damage = null, stamina = null;
         WeaponShop shop = Get<WeaponShop>("Shop/Weapons");
