@@ -44,9 +44,10 @@ public class ShopTests : SceneTest
     {
         Run("tap FirstScreen/Shop", "tap " + Upgrade);
         Assert.Equal(new[] { "1", "60", "250" }, new[] { Text(Health), Price(Upgrade), Gold });
+        Run("tap ATTACK SPEED/Upgrade"); // a name with a space
         Start();
         Run("tap FirstScreen/Shop");
-        Assert.Equal(new[] { "1", "60" }, new[] { Text(Health), Price(Upgrade) });
+        Assert.Equal(new[] { "1", "60", "1", "210" }, new[] { Text(Health), Price(Upgrade), Text("ATTACK SPEED/Level"), Gold });
 
         // A stat missing from the hero's save is added when it is bought.
         Save.Heroes[0].stats.RemoveAt(0);
@@ -61,7 +62,7 @@ public class ShopTests : SceneTest
         SaveManager.Instance.SaveData();
         Start();
         Run("tap FirstScreen/Shop", "tap " + Upgrade);
-        Assert.Equal(new[] { "10", "MAX", "60" }, new[] { Text(Health), Price(Upgrade), Gold });
+        Assert.Equal(new[] { "10", "MAX", "20" }, new[] { Text(Health), Price(Upgrade), Gold });
         Assert.False(Get<Button>(Upgrade).interactable);
     }
 
