@@ -35,7 +35,7 @@ public class HeroesShop : Shop
             {                
                 // The key is upper case with underscores, e.g. "Red Bike" gives "RED_BIKE".
                 // Duplicate keys throw.
-                string key = t.name.Replace(" ", "_").Replace("-", "_").Trim().ToUpper();
+                string key = t.name.Trim().Replace(" ", "_").Replace("-", "_").ToUpper();
                 modelsDictionary.Add(key, t);
             }
         }
@@ -45,12 +45,12 @@ public class HeroesShop : Shop
         if (cloudData != null && cloudData.Length > 0)
         {
             foreach (HeroesData hero in SaveManager.Instance.saveCell.Heroes)
-                heroesDataDictionary.Add(hero.heroName.Replace(" ", "_").Replace("-", "_").Trim().ToUpper(), hero);
+                heroesDataDictionary.Add(hero.heroName.Trim().Replace(" ", "_").Replace("-", "_").ToUpper(), hero);
 
             foreach (HeroesCloudData cloudItem in cloudData)
             {
                 bool isBought = false;
-                string nameKey = cloudItem.name.Replace(" ", "_").Replace("-", "_").Trim().ToUpper();
+                string nameKey = cloudItem.name.Trim().Replace(" ", "_").Replace("-", "_").ToUpper();
 
                 cloudDataDictionary.Add(nameKey, cloudItem);
 
@@ -101,7 +101,7 @@ public class HeroesShop : Shop
                         {
                             if (curItem.itemImage && ExampleTexture && modelsDictionary.Count > 0)
                             {
-                                string itemName = itemData.name.Replace(" ", "_").Replace("-", "_").Trim().ToUpper();
+                                string itemName = itemData.name.Trim().Replace(" ", "_").Replace("-", "_").ToUpper();
                                 // Throws if a sheet skin has no Skins entry with the same
                                 // normalized name. The search includes inactive cameras.
                                 var cameraForPreview = modelsDictionary[itemName].prefab.GetComponentInChildren<Camera>(true);

@@ -66,6 +66,6 @@ public class SaveManager : MonoBehaviour
 
     private int HeroIndex(string key)
     {
-        return Array.FindIndex(saveCell.Heroes, hero => hero.heroName.Replace(" ", "_").Replace("-", "_").Trim().ToUpper() == key);
+        return Array.FindIndex(saveCell.Heroes, hero => hero.heroName.Trim().Replace(" ", "_").Replace("-", "_").ToUpper() == key);
     }
 }

@@ -30,7 +30,7 @@ public class SkinsShop : Shop
                 // Keys are normalised by turning spaces and hyphens into underscores and
                 // upper-casing, so "Red Knight-2" becomes "RED_KNIGHT_2". Two prefabs that
                 // normalise to the same key make Add throw.
-                var skinName = skin.name.Replace(" ", "_").Replace("-", "_").Trim().ToUpper();
+                var skinName = skin.name.Trim().Replace(" ", "_").Replace("-", "_").ToUpper();
                 modelsDictionary.Add(skinName, skin);
             }
         }
@@ -50,7 +50,7 @@ public class SkinsShop : Shop
         var index = 0;
         foreach (var skin in skins)
         {
-            var skinName = skin.name.Replace(" ", "_").Replace("-", "_").Trim().ToUpper();
+            var skinName = skin.name.Trim().Replace(" ", "_").Replace("-", "_").ToUpper();
             var shopItemName = shopType + "_" + skinName;
             // Skin data is keyed by the normalised name, while panels are keyed by the raw sheet
             // name, so panel lookups go through the data's name field.
@@ -92,7 +92,7 @@ public class SkinsShop : Shop
             if (shopItem == null) continue;
             if (shopItem.itemImage && ExampleTexture && modelsDictionary.Count > 0)
             {
-                var skinName = skin.name.Replace(" ", "_").Replace("-", "_").Trim().ToUpper();
+                var skinName = skin.name.Trim().Replace(" ", "_").Replace("-", "_").ToUpper();
                 // The indexer throws if no prefab normalises to this skin's key.
                 var cameraSkin = modelsDictionary[skinName].prefab.GetComponentInChildren<Camera>(true);
                 // Only a camera without a target texture gets a fresh one. A camera already
