@@ -31,10 +31,10 @@ public class BotsController : MonoBehaviour
 
     private List<vWaypoint> waypoints;
     private List<v_AIController> botsList = new List<v_AIController>();
-    private List<EnemyBot> monstersList2 = new List<EnemyBot>();
+    private List<EnemyBot> monstersList = new List<EnemyBot>();
 
     private v_AIController bossController;
-    private EnemyBot bossController2;
+    private EnemyBot bossMonster;
     private BossNameUI bossNameUI;
 
     /// <summary>
@@ -192,35 +192,35 @@ public class BotsController : MonoBehaviour
             bossCoroutine = null;
         }
 
-        var count = botsList.Count;
-        if (count > 0)
+        var botsCount = botsList.Count;
+        if (botsCount > 0)
         {
-            for (var i = 0; i < count; i++)
+            for (var i = 0; i < botsCount; i++)
             {
                 if (botsList[i] != null)
                     Destroy(botsList[i].gameObject);
             }
             botsList.Clear();
         }
-        var count2 = monstersList2.Count;
-        if (count2 > 0)
+        var monstersCount = monstersList.Count;
+        if (monstersCount > 0)
         {
-            for (var i = 0; i < count2; i++)
+            for (var i = 0; i < monstersCount; i++)
             {
-                if (monstersList2[i] != null)
-                    Destroy(monstersList2[i].gameObject);
+                if (monstersList[i] != null)
+                    Destroy(monstersList[i].gameObject);
             }
-            monstersList2.Clear();
+            monstersList.Clear();
         }
         if (bossController != null)
         {
             Destroy(bossController.gameObject);
             bossController = null;
         }
-        if (bossController2 != null)
+        if (bossMonster != null)
         {
-            Destroy(bossController2.gameObject);
-            bossController2 = null;
+            Destroy(bossMonster.gameObject);
+            bossMonster = null;
         }
     }
 
@@ -230,10 +230,10 @@ public class BotsController : MonoBehaviour
 
 	    var lastPos = Vector3.zero;
 
-	    int count;
-	    int aliveMobs;
-	    int count2;
-	    int aliveMobs2;
+	    int botsCount;
+	    int aliveBots;
+	    int monstersCount;
+	    int aliveMonsters;
 	    // The point source is fixed for the life of the loop: mobsPoints when usePoints is set,
 	    // otherwise the area waypoints.
 	    var waypointsCount = waypoints.Count;
@@ -245,28 +245,28 @@ public class BotsController : MonoBehaviour
 
 	    do
         {
-            count = aliveMobs = botsList.Count;
-            for (int i = 0; i < count; i++)
+            botsCount = aliveBots = botsList.Count;
+            for (int i = 0; i < botsCount; i++)
             {
                 // == null also catches destroyed Unity objects. After RemoveAt the next item
                 // shifts into slot i, so i steps back to check it.
                 if (botsList[i] == null || botsList[i].isDead)
                 {
                     botsList.RemoveAt(i);
-                    --count;
+                    --botsCount;
                     --i;
-                    --aliveMobs;
+                    --aliveBots;
                 }
             }
-	        count2 = aliveMobs2 = monstersList2.Count;
-	        for (int i = 0; i < count2; i++)
+	        monstersCount = aliveMonsters = monstersList.Count;
+	        for (int i = 0; i < monstersCount; i++)
 	        {
-		        if (monstersList2[i] == null || monstersList2[i].isDead)
+		        if (monstersList[i] == null || monstersList[i].isDead)
 		        {
-			        monstersList2.RemoveAt(i);
-			        --count2;
+			        monstersList.RemoveAt(i);
+			        --monstersCount;
 			        --i;
-			        --aliveMobs2;
+			        --aliveMonsters;
 		        }
 	        }
 
@@ -287,7 +287,7 @@ public class BotsController : MonoBehaviour
                 }
             }
 
-            for (var i = 0; i < aliveMobs; i++)
+            for (var i = 0; i < aliveBots; i++)
             {
                 Vector3 enemyPos = botsList[i].transform.position;
                 Vector3 newVec = playerTransform.position - enemyPos;
@@ -296,19 +296,19 @@ public class BotsController : MonoBehaviour
 	            if (newVec.sqrMagnitude > sqrMaxBotDistance && nearestPoints.Count > 0)
 	                botsList[i].transform.position = nearestPoints.RandomItem().position;
             }
-	        for (var i = 0; i < aliveMobs2; i++)
+	        for (var i = 0; i < aliveMonsters; i++)
 	        {
-		        Vector3 enemyPos = monstersList2[i].transform.position;
+		        Vector3 enemyPos = monstersList[i].transform.position;
 		        Vector3 newVec = playerTransform.position - enemyPos;
 		        if (newVec.sqrMagnitude > sqrMaxBotDistance && nearestPoints.Count > 0)
-			        monstersList2[i].transform.position = nearestPoints.RandomItem().position;
+			        monstersList[i].transform.position = nearestPoints.RandomItem().position;
 	        }
 
 	        // With no point in the ring and no boss point, nothing spawns this tick.
-	        if (aliveMobs + aliveMobs2 < maxBotsNumber && (nearestPoints.Count != 0 || (bossesPoints != null && bossesPoints.Count > 0)))
+	        if (aliveBots + aliveMonsters < maxBotsNumber && (nearestPoints.Count != 0 || (bossesPoints != null && bossesPoints.Count > 0)))
             {
                 // Fills the gap in a single tick: max 10 with 7 alive tries three spawns.
-                for (var j = aliveMobs+aliveMobs2; j < maxBotsNumber; j++)
+                for (var j = aliveBots+aliveMonsters; j < maxBotsNumber; j++)
                 {
                     // With no candidate in the ring, a random boss point is used instead.
                     Transform pointTransform = nearestPoints.Count != 0 ? nearestPoints.RandomItem() : bossesPoints.RandomItem();
@@ -410,7 +410,7 @@ public class BotsController : MonoBehaviour
 				                    manager.SetStats(cloudStat.health, new[] {cloudStat.damage}, new float[] {20});
 			                    }
 		                    }
-		                    monstersList2.Add(botController);
+		                    monstersList.Add(botController);
 	                    }
                     }
                 }
@@ -433,7 +433,7 @@ public class BotsController : MonoBehaviour
         {
             // Both references empty or dead means no live boss. bossIsDeath being false here means
             // a boss spawned earlier has just died.
-            if ((bossController == null || bossController.isDead) && (bossController2 == null || bossController2.isDead))
+            if ((bossController == null || bossController.isDead) && (bossMonster == null || bossMonster.isDead))
             {
                 if (!bossIsDeath)
                     //Босс был убит
@@ -460,9 +460,8 @@ public class BotsController : MonoBehaviour
                         if (Random.Range(0f, 100f) >= bossAppearChance)
                         {
                             //Определение точки для появления
-                            Transform pointTransform = null;
                             int pointIndex = Random.Range(0, bossesPoints.Count);
-                            pointTransform = bossesPoints[pointIndex];
+                            Transform pointTransform = bossesPoints[pointIndex];
 
                             Vector3 newVec = pointTransform.position - playerTransform.position;
                             // When the point is too close to the player, the first other point at
@@ -506,7 +505,7 @@ public class BotsController : MonoBehaviour
                                     bossController = bossTransform.GetComponent<v_AIController>();
                                     if (bossController == null)
                                     {
-                                        bossController2 = bossTransform.GetComponent<EnemyBot>();
+                                        bossMonster = bossTransform.GetComponent<EnemyBot>();
                                     }
 
                                     bossNameUI = bossTransform.GetComponentInChildren<BossNameUI>(true);
@@ -517,9 +516,9 @@ public class BotsController : MonoBehaviour
                                         {
                                             bossController.onDead.AddListener(killsCounter.AddBossKill);
                                         }
-                                        else if (bossController2)
+                                        else if (bossMonster)
                                         {
-                                            bossController2.onDead += killsCounter.AddBossKill;
+                                            bossMonster.onDead += killsCounter.AddBossKill;
                                         }
                                     }
 
@@ -541,9 +540,9 @@ public class BotsController : MonoBehaviour
                                         {
                                             bossController.onDead.AddListener(questController.AddBossKill);
                                         }
-                                        else if (bossController2)
+                                        else if (bossMonster)
                                         {
-                                            bossController2.onDead += questController.AddBossKill;
+                                            bossMonster.onDead += questController.AddBossKill;
                                         }
                                         
                                         if (statsLoader != null)
