@@ -81,12 +81,12 @@ public class QuestController : MonoBehaviour
         if (changeBossKills != null)
             changeBossKills(bossKills);
         // Если список квестов не пустой.
-        int mnSize = MonsterNames.Length;
+        int namesCount = MonsterNames.Length;
         // With no quests built (empty MonsterNames or maxN of 0), a new round only resets boss
         // kills.
         if (QuestsList.Count > 0)
         {
-            for (int i = 0; i < mnSize; i++)
+            for (int i = 0; i < namesCount; i++)
             {
                 QuestsList[MonsterNames[i]].N = startN;
                 QuestsList[MonsterNames[i]].kills = 0;
@@ -101,7 +101,7 @@ public class QuestController : MonoBehaviour
                 // quest is active.
                 if (MonsterNames.Length >= extraQuestsNumber)
                 {
-                    int randomID = 0, halfSize = (mnSize + 1) / 2;
+                    int randomID = 0, halfSize = (namesCount + 1) / 2;
                     for (int i = 0; i < extraQuestsNumber; i++)
                     {
                         // Even slots draw from the first half of MonsterNames and odd slots from
@@ -111,8 +111,8 @@ public class QuestController : MonoBehaviour
                         if (i % 2 == 0)
                         {
 							// With three names or fewer, an even slot gets the first id not in use.
-							// Odd slots draw from 1 to mnSize-1.
-							if ( mnSize <= 3 )
+							// Odd slots draw from 1 to namesCount-1.
+							if ( namesCount <= 3 )
 							{
 								randomID = 0;
 								while (extraQuestsMonsters.Contains(randomID)) randomID++;
@@ -126,14 +126,14 @@ public class QuestController : MonoBehaviour
                         }
                         else
                         {
-							if( mnSize <= 3 )
+							if( namesCount <= 3 )
 							{
-								randomID = Random.Range(1, mnSize);
+								randomID = Random.Range(1, namesCount);
 							}
 							else
 							{
 								do{
-									randomID = halfSize +( Random.Range(0, 100) % (mnSize - halfSize) );
+									randomID = halfSize +( Random.Range(0, 100) % (namesCount - halfSize) );
 								}while( extraQuestsMonsters.Contains( randomID ) );
 							}
 
@@ -191,23 +191,23 @@ public class QuestController : MonoBehaviour
     // Проверка заданий.
     public void CheckQuests()
     {
-        bool isValue = false;
+        bool hasCompleted = false;
 
         foreach (Quests quest in QuestsList.Values)
         {
             if (quest.isActive && quest.kills >= quest.N)
             {
-                isValue = true;
+                hasCompleted = true;
                 break;
             }
         }
         if(setQuestCompleteAction != null)
-            setQuestCompleteAction(isValue);
+            setQuestCompleteAction(hasCompleted);
     }
 	public void GenerateQuest( int num )
 	{
-		int randomID = 0, mnLength = MonsterNames.Length;
-		int mid = (mnLength + 1) / 2;
+		int randomID = 0, namesCount = MonsterNames.Length;
+		int halfSize = (namesCount + 1) / 2;
 		int oldID = extraQuestsMonsters[num];
 		QuestsList[MonsterNames[oldID]].isActive = false;
 		// N grows by one per claim up to maxN (5, 6 … 10 with the defaults).
@@ -218,25 +218,25 @@ public class QuestController : MonoBehaviour
 		QuestsList[MonsterNames[oldID]].kills = 0;
 		// oldID is still in extraQuestsMonsters at this point, so the random draws cannot return
 		// it, unless every other id it could take is in use.
-		if (  mnLength <= 3 )
+		if (  namesCount <= 3 )
 		{
 			// For small lists, up to 11 random draws are made, then the first id not in use is
 			// taken.
-			int nW = 0;
+			int draws = 0;
 			
 			do{
-				randomID = Random.Range( 0, 100 ) % mnLength;
-				nW ++;
-				if ( nW > 10 )
+				randomID = Random.Range( 0, 100 ) % namesCount;
+				draws ++;
+				if ( draws > 10 )
 				{
 					randomID = -1;
 					break;
 				}
 			}while( extraQuestsMonsters.Contains( randomID ) );
-			if ( randomID < 0 || randomID >= mnLength )
+			if ( randomID < 0 || randomID >= namesCount )
 			{
 				randomID = oldID;
-				for ( int x=0; x < mnLength; x ++ )
+				for ( int x=0; x < namesCount; x ++ )
 				{
 					if ( !extraQuestsMonsters.Contains( x ) )
 					{
@@ -245,23 +245,23 @@ public class QuestController : MonoBehaviour
 					}
 				}
 			}
-		}else if (Enumerable.Range(oldID < mid ? 0 : mid, oldID < mid ? mid : mnLength - mid).All(extraQuestsMonsters.Contains))
+		}else if (Enumerable.Range(oldID < halfSize ? 0 : halfSize, oldID < halfSize ? halfSize : namesCount - halfSize).All(extraQuestsMonsters.Contains))
 		{
 			randomID = oldID;
 		}else
 		{
 			// The new id stays in the same half as the old one, which keeps the even/odd split
 			// made in StartRound.
-			if (oldID < mid)
+			if (oldID < halfSize)
 			{
 				do{
-					randomID = Random.Range(0, 100) % mid;
+					randomID = Random.Range(0, 100) % halfSize;
 				}while( extraQuestsMonsters.Contains(randomID ));
 			}
 			else
 			{
 				do{
-					randomID = mid + Random.Range(0, 100) % (mnLength - mid);
+					randomID = halfSize + Random.Range(0, 100) % (namesCount - halfSize);
 				}while( extraQuestsMonsters.Contains(randomID ));
 			}
 		}

@@ -11,15 +11,15 @@ public class QuestUI : MonoBehaviour {
     public Text BossKillText;                               // Текст для колиства убийства боссов.
     public Text TaskBossText;                               // Текст, где отображено задание на убийство босса.
 	
-	private float tm = 0.05f;
+	private float blinkStep = 0.05f;
 	private YieldInstruction yi = new WaitForSeconds( 0.05f );
 	private Color clrEnable = Color.white;
 	private Color clrDisable = new Color( 1f, 1f, 1f, 0.1f );
 
 	private void Awake()
 	{
-		// tm is both the blink tick interval and the Lerp factor.
-		yi = new WaitForSeconds (tm);
+		// blinkStep is both the blink tick interval and the Lerp factor.
+		yi = new WaitForSeconds (blinkStep);
 	}
 
     // Задать текст в дополнительных квестов.
@@ -101,7 +101,7 @@ public class QuestUI : MonoBehaviour {
             yield return yi;
             // Each tick closes 5% of the gap to the target, so the colour only approaches it. The
             // direction flips once Unity's approximate Color equality treats it as an endpoint.
-            currentColor = Color.Lerp(currentColor, targetColor, tm);
+            currentColor = Color.Lerp(currentColor, targetColor, blinkStep);
             QuestButtonImage.color = currentColor;
             if (currentColor == clrEnable)
                 targetColor = clrDisable;
