@@ -52,13 +52,13 @@ public class ConsumableShopItem : MonoBehaviour {
             tapToButton(this);
     }
 
-    public void SetShopItem(int __price, string headerText, Sprite itemSprite = null)
+    public void SetShopItem(int itemPrice, string headerText, Sprite itemSprite = null)
     {
         itemName = headerText;
-        price = __price;
+        price = itemPrice;
 
         if (PriceText)
-            PriceText.text = __price.ToString();
+            PriceText.text = itemPrice.ToString();
         if (ItemNameText)
             ItemNameText.text = headerText.ToString();
 

@@ -71,11 +71,11 @@ public class MissionShopItem : MonoBehaviour {
             GoldImage.SetActive(!isBought);
     }
 
-    public void SetShopItem(int price, string headerText, int id, bool __isBought = false, Sprite sprite = null)
+    public void SetShopItem(int price, string headerText, int id, bool bought = false, Sprite sprite = null)
     {
         itemID = id;
         itemName = headerText;
-        isBought = __isBought;
+        isBought = bought;
         missionPrice = price;
 
         // Bought missions show START and no gold icon instead of a price.

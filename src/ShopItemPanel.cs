@@ -95,24 +95,24 @@ public class ShopItemPanel : MonoBehaviour
         }
     }
 
-    public void SetChanged(bool __isChanged)
+    public void SetChanged(bool changed)
     {
         if (GoldImage)
         {
             GoldImage.SetActive(false);
         }
 
-        isChanged = __isChanged;
+        isChanged = changed;
 
         if (PriceText)
         {
             // Not equipped reads "EQUIP" and equipped reads "IN HAND".
-            PriceText.text = !__isChanged ? "EQUIP" : "IN HAND";
+            PriceText.text = !changed ? "EQUIP" : "IN HAND";
 
             if (buttonBackImage)
             {
                 // If changedSprite is unset, an equipped item falls back to boughtedSprite.
-                if (__isChanged && changedSprite)
+                if (changed && changedSprite)
                 {
                     buttonBackImage.sprite = changedSprite;
                 }
@@ -125,15 +125,15 @@ public class ShopItemPanel : MonoBehaviour
 
         if (ChangedSprite)
         {
-            ChangedSprite.SetActive(__isChanged);
+            ChangedSprite.SetActive(changed);
         }
     }
 
-    public void SetShopItem(ShopType type, int price, string headerText, int id, bool __isBought = false, bool isChanged = false)
+    public void SetShopItem(ShopType type, int price, string headerText, int id, bool bought = false, bool isChanged = false)
     {
         itemID = id;
         shopType = type;
-        isBought = __isBought;
+        isBought = bought;
         if (PriceText)
         {
             // The equipped state is applied only when PriceText is assigned. Without it,

@@ -32,10 +32,10 @@ public class UpgradableAbility : MonoBehaviour
     }
 
     // На последнем уровне цена "MAX" и кнопка не нажимается.
-    public void SetAbility(int[] __prices, int __level)
+    public void SetAbility(int[] prices, int level)
     {
-        prices = __prices;
-        level = __level;
+        this.prices = prices;
+        this.level = level;
         bool isMax = level >= prices.Length;
 
         if (levelText)
