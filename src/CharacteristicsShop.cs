@@ -45,7 +45,7 @@ public class CharacteristicsShop : Shop
         {
             // The preview hero is spawned far from the scene origin and parented to the shop. Its
             // child camera is used for the preview.
-            Transform obj = ((GameObject)Instantiate(HeroForShopPrefab, new Vector3(-10000, 0, -10000), HeroForShopPrefab.transform.rotation)).transform;
+            Transform obj = Instantiate(HeroForShopPrefab, new Vector3(-10000, 0, -10000), HeroForShopPrefab.transform.rotation).transform;
             if (obj)
             {
                 obj.SetParent(transform);
@@ -106,9 +106,9 @@ public class CharacteristicsShop : Shop
         {
             for (int i = 0; i < charaPriceCloudData.Length; i++)
             {
-                string d = charaPriceCloudData[i].name.Trim().Replace(" ", "_").Replace("-", "_");
+                string key = charaPriceCloudData[i].name.Trim().Replace(" ", "_").Replace("-", "_");
                 // A price row whose name has no matching skills row throws KeyNotFoundException.
-                charaDict[d].prices = new int[] {
+                charaDict[key].prices = new int[] {
                           charaPriceCloudData[i].price1,
                           charaPriceCloudData[i].price2,
                           charaPriceCloudData[i].price3,
@@ -123,15 +123,15 @@ public class CharacteristicsShop : Shop
 
                 if (SaveManager.Instance)
                 {
-                    if (charaStatsDict.ContainsKey(d))
+                    if (charaStatsDict.ContainsKey(key))
                     {
-                        charaDict[d].level = SaveManager.Instance.saveCell.Heroes[currentHero].stats[charaStatsDict[d]].level;
+                        charaDict[key].level = SaveManager.Instance.saveCell.Heroes[currentHero].stats[charaStatsDict[key]].level;
                     }
                     else
                     {
                         // A stat missing from the hero's save starts at level 0. Without a
                         // SaveManager, the level is not set here.
-                        charaDict[d].level = 0;
+                        charaDict[key].level = 0;
                     }
                 }
             }

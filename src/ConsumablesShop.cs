@@ -80,9 +80,7 @@ public class ConsumablesShop : Shop
 
                 if (iconsDictionary.ContainsKey(nameForDic))
                 {
-                    ConsumablesIcons temp = iconsDictionary[nameForDic];
-
-                    if (temp.sprite)
+                    if (iconsDictionary[nameForDic].sprite)
                     {
                         itemSprite = iconsDictionary[nameForDic].sprite;
                     }
@@ -105,7 +103,7 @@ public class ConsumablesShop : Shop
                     }
                     else
                     {
-                        item = GameObject.Instantiate(shopItemPrefab, rootWindowTransform) as ConsumableShopItem;
+                        item = GameObject.Instantiate(shopItemPrefab, rootWindowTransform);
                     }
 
                     // The float sheet price is truncated, e.g. 12.9 becomes 12.

@@ -13,7 +13,7 @@ public class PlayerChecker : MonoBehaviour {
 	void Start () {
 		// Every collection event goes to the chest controller; without it, chests and bonuses are
 		// ignored except direct bonus pickup.
-		if((bool)ChestsController.Instance){
+		if(ChestsController.Instance){
 			addObjectEvent += ChestsController.Instance.AddObject;
 			removeObjectEvent += ChestsController.Instance.RemoveObject;
 			addBonusEvent += ChestsController.Instance.AddBonusObject;

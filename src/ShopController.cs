@@ -53,18 +53,17 @@ public class ShopController : MonoBehaviour {
     public void OpenShop()
     {
         bool isGamePanel = false;
-        int i = shopButtons.buttons.Length;
+        int buttonsCount = shopButtons.buttons.Length;
 
         if (MenuManager.Instance)
         {
             // Without a MenuManager, isGamePanel stays false and the menu layout is used.
             isGamePanel = MenuManager.Instance.prevState == MenuState.Game;
 
-            for ( int j = 0; j < i; j ++)
+            for ( int j = 0; j < buttonsCount; j ++)
             {
-                // isActive here marks a button to hide: OnlyGame shops are hidden in the menu, and
-                // OnlyMenu shops are hidden in game.
-                bool isActive = false;
+                // OnlyGame shops are hidden in the menu, and OnlyMenu shops are hidden in game.
+                bool isHidden = false;
 
             
                 // Buttons whose shop type has no shop stay visible.
@@ -72,9 +71,9 @@ public class ShopController : MonoBehaviour {
                 {
                     ShopPanelMode panelMode = shopsDictionary[shopButtons.buttons[j].shopType].panelMode;
                     if ((panelMode == ShopPanelMode.OnlyGame && !isGamePanel) || (panelMode == ShopPanelMode.OnlyMenu && isGamePanel))
-                        isActive = true;
+                        isHidden = true;
                 }
-                shopButtons.buttons[j].gameObject.SetActive(!isActive);
+                shopButtons.buttons[j].gameObject.SetActive(!isHidden);
             }
         }
         
@@ -89,7 +88,7 @@ public class ShopController : MonoBehaviour {
         }
 
         // Установить картинку первой кнопки
-        if (shopButtons && i > 0)
+        if (shopButtons && buttonsCount > 0)
         {
             // Each open selects the first button's shop, which closes the others.
             shopButtons.buttons[0].SetSpriteOn();

@@ -42,7 +42,7 @@ public class SkinsShop : Shop
         
         // This is the saved row index of the current hero's selected skin. It is 0 when there is
         // no SaveManager.
-        var itemName =
+        var currentSkinIndex =
             !SaveManager.Instance
                 ? 0
                 : SaveManager.Instance.saveCell.Heroes[SaveManager.Instance.saveCell.CURRENT_HERO].currentSkin;
@@ -62,7 +62,7 @@ public class SkinsShop : Shop
                             SaveManager.Instance.saveCell.Heroes[SaveManager.Instance.saveCell.CURRENT_HERO].skins[index]
                                 .isBought;
 
-            if (index == itemName)
+            if (index == currentSkinIndex)
                 currentSkinName = skinName;
 
             if (rootWindowTransform && ShopItemPrefab)
@@ -73,7 +73,7 @@ public class SkinsShop : Shop
                     item.gameObject.SetActive(true);
                     item.SetShopItem(shopType, skin.price, skin.name, skinName, skin.isBought, false);
                     if (skin.isBought)
-                        item.SetChanged(index == itemName);
+                        item.SetChanged(index == currentSkinIndex);
 
                     shopItemsDictionary.Add(skin.name, item);
                 }

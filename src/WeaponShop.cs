@@ -123,7 +123,7 @@ public class WeaponShop : Shop
             
             if (shopItemsDictionary.Count > 0)
             {
-                var sIndex = 0;
+                var previewIndex = 0;
                 foreach (var weapon in weaponsDictionary.Values)
                 {
                     if (weapon != null)
@@ -144,8 +144,7 @@ public class WeaponShop : Shop
                                 var hasSprite = false;
                                 if (modelsDictionary.ContainsKey(weapon.name))
                                 {
-                                    var niShop = modelsDictionary[weapon.name];
-                                    if (niShop.weaponSprite)
+                                    if (modelsDictionary[weapon.name].weaponSprite)
                                     {
                                         shopItem.itemImage.sprite = modelsDictionary[weapon.name].weaponSprite;
                                         shopItem.itemImage.gameObject.SetActive(true);
@@ -167,15 +166,15 @@ public class WeaponShop : Shop
                                 {
                                     // Each preview sits 100 units further along -z from farPoint
                                     // so previews stay apart; the third lands at
-                                    // (-1000,-1000,-1200). sIndex advances only when a preview is
-                                    // spawned.
-                                    var go = Instantiate(modelsDictionary[weapon.name].shopPrefab,
-                                        farPoint + new Vector3(0, 0, -100 * sIndex),
+                                    // (-1000,-1000,-1200). previewIndex advances only when a
+                                    // preview is spawned.
+                                    var preview = Instantiate(modelsDictionary[weapon.name].shopPrefab,
+                                        farPoint + new Vector3(0, 0, -100 * previewIndex),
                                         modelsDictionary[weapon.name].shopPrefab.transform.rotation).transform;
                                     // Parented to the shop so the previews share its lifetime.
-                                    go.SetParent(transform);
-                                    var cameraContent = go.GetComponentInChildren<Camera>();
-                                    sIndex++;
+                                    preview.SetParent(transform);
+                                    var cameraContent = preview.GetComponentInChildren<Camera>();
+                                    previewIndex++;
                                     if (cameraContent)
                                     {
                                         shopItem.rawImage.gameObject.SetActive(true);
