@@ -44,16 +44,16 @@ public class BotPrizeChance : MonoBehaviour
 
         if (SaveManager.Instance)
         {
-            int num = SaveManager.Instance.saveCell.CURRENT_HERO;
-            int count = SaveManager.Instance.saveCell.Heroes[num].stats.Count;
+            int currentHero = SaveManager.Instance.saveCell.CURRENT_HERO;
+            int count = SaveManager.Instance.saveCell.Heroes[currentHero].stats.Count;
 
             for (int i = 0; i < count; i++)
             {
-                if (SaveManager.Instance.saveCell.Heroes[num].stats[i].name.Equals("LUCK"))
+                if (SaveManager.Instance.saveCell.Heroes[currentHero].stats[i].name.Equals("LUCK"))
                 {
                     // Each LUCK level adds 0.05, e.g. level 4 gives 0.2, applied only to NONE-type
                     // prizes.
-                    luck = SaveManager.Instance.saveCell.Heroes[num].stats[i].level * 0.05f;
+                    luck = SaveManager.Instance.saveCell.Heroes[currentHero].stats[i].level * 0.05f;
                     break;
                 }
             }

@@ -83,7 +83,7 @@ public class GameIntreface : MonoBehaviour
     /// Ссылка на свой компонент смены спрайта для кнопки Run
     /// </summary>
     [HideInInspector]
-    public ChangeButtonSprite rubButtonChange;
+    public ChangeButtonSprite runButtonChange;
 
     Coroutine eventTextCoroutine;
 
@@ -100,7 +100,7 @@ public class GameIntreface : MonoBehaviour
 
         if (RunButton)
         {
-            rubButtonChange = RunButton.GetComponent<ChangeButtonSprite>();
+            runButtonChange = RunButton.GetComponent<ChangeButtonSprite>();
         } 
     }
 

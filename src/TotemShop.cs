@@ -116,11 +116,11 @@ public class TotemShop : Shop
         {
             if (LANRIDORFlurry.Instance)
                 LANRIDORFlurry.Instance.pSetEventStr("Reward Booster " + totemName + " Earned");
-            BuytTotem(totemName);
+            BuyTotem(totemName);
         }
     }
 
-    private void BuytTotem(string totemName)
+    private void BuyTotem(string totemName)
     {
         // Buying refills to the full duration instead of adding to what is left.
         SaveManager.Instance.saveCell.Totems[totemsSaveCellDict[totemName]].time =
@@ -141,7 +141,7 @@ public class TotemShop : Shop
         {
             if (LANRIDORFlurry.Instance)
                 LANRIDORFlurry.Instance.pSetEventStr("Buy Item Totem " + totemName);
-            BuytTotem(totemName);
+            BuyTotem(totemName);
         }
     }
 
