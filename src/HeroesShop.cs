@@ -31,12 +31,12 @@ public class HeroesShop : Shop
     {
         if (Skins.Length > 0)
         {
-            foreach (ModelPrefabs t in Skins)
+            foreach (ModelPrefabs skin in Skins)
             {                
                 // The key is upper case with underscores, e.g. "Red Bike" gives "RED_BIKE".
                 // Duplicate keys throw.
-                string key = t.name.Trim().Replace(" ", "_").Replace("-", "_").ToUpper();
-                modelsDictionary.Add(key, t);
+                string key = skin.name.Trim().Replace(" ", "_").Replace("-", "_").ToUpper();
+                modelsDictionary.Add(key, skin);
             }
         }
 
@@ -72,20 +72,20 @@ public class HeroesShop : Shop
 				
 				if (rootWindowTransform && ShopItemPrefab)
 				{
-					SkinItemPanel tempItem = GameObject.Instantiate(ShopItemPrefab, rootWindowTransform);
+					SkinItemPanel item = GameObject.Instantiate(ShopItemPrefab, rootWindowTransform);
 
-	                if (tempItem != null)
+	                if (item != null)
 	                {
-	                    tempItem.gameObject.SetActive(true);
+	                    item.gameObject.SetActive(true);
 
 	                    // The panel is first set as unequipped. The equipped look is applied next,
 	                    // and only for owned skins.
-	                    tempItem.SetShopItem(shopType, cloudItem.price, cloudItem.name, nameKey, isBought, false);
+	                    item.SetShopItem(shopType, cloudItem.price, cloudItem.name, nameKey, isBought, false);
 	                    if (isBought)
 	                    {
-	                        tempItem.SetChanged(saveValue == 2);
+	                        item.SetChanged(saveValue == 2);
 	                    }
-	                    shopItemsDictionary.Add(cloudItem.name, tempItem);
+	                    shopItemsDictionary.Add(cloudItem.name, item);
 	                }
 				}
             }

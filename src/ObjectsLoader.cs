@@ -15,10 +15,10 @@ public class ObjectsLoader : MonoBehaviour {
 			return;
 
 		selfTransform = transform;
-		for(int a = 0; a < locationObjects.Length; a++){
-			Transform obj = Instantiate(locationObjects [a], 
-				locationObjects [a].transform.position, 
-				locationObjects [a].transform.rotation).transform;
+		for(int i = 0; i < locationObjects.Length; i++){
+			Transform obj = Instantiate(locationObjects [i], 
+				locationObjects [i].transform.position, 
+				locationObjects [i].transform.rotation).transform;
 			if (obj != null)
 				obj.SetParent (selfTransform);
 		}
